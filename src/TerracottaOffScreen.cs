@@ -52,9 +52,7 @@ public class TerracottaOffScreen : MonoBehaviour
             {
                 Dictionary<string, System.Reflection.MethodInfo> dictMethod = new Dictionary<string, System.Reflection.MethodInfo>();
                 dictMethod.Add("FixedUpdate", type.GetMethod("FixedUpdate", BINDING_FLAGS));
-                // Update is matched as public and parameterless only. FixedUpdate and LateUpdate
-                // also match non-public methods.
-                dictMethod.Add("Update", type.GetMethod("Update", new System.Type[0]));
+                dictMethod.Add("Update", type.GetMethod("Update", BINDING_FLAGS));
                 dictMethod.Add("LateUpdate", type.GetMethod("LateUpdate", BINDING_FLAGS));
                 // A null entry is cached for types without the method, so DoMethods skips them
                 // without looking again.
@@ -79,6 +77,7 @@ public class TerracottaOffScreen : MonoBehaviour
 
     void StartOffSreenRendering()
     {
+        offscreenEnabled = true;
         StartCoroutine(DoOffScreenRendering());
     }
 
