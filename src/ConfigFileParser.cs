@@ -73,9 +73,11 @@ public static class ConfigFileParser
 		split[0] = split[0].Trim();
 		split[1] = split[1].Trim();
 		// Quotes are removed anywhere in the value, then a trailing // comment is cut. Example:
-		// Name = "x" // note stores x. A value that begins with // drops the line.
+		// Name = "x" // note stores x. A value that begins with // drops the line. The // of a URL
+		// scheme such as http:// is kept.
 		split[1] = split[1].Replace("\"","");
 		int j = split[1].IndexOf("//");
+		if (j >= 1 && split[1][j - 1] == ':') j = split[1].IndexOf("//", j + 2);
 		if (j == 0) return;
 		if (j >= 1) {
 			split[1] = split[1].Substring(0,j);

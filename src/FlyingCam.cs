@@ -64,25 +64,30 @@ public class FlyingCam : MonoBehaviour
             {
                 GetComponent<Camera>().enabled = false;
                 GetComponent<AudioListener>().enabled = false;
-                AudioListener atmp = fpsCam.GetComponent<AudioListener>();
+                AudioListener atmp = fpsCam != null ? fpsCam.GetComponent<AudioListener>() : null;
                 if (atmp != null)
                     atmp.enabled = true;
-                fpsCam.transform.parent.gameObject.SetActive(true);
+                if (fpsCam != null)
+                    fpsCam.transform.parent.gameObject.SetActive(true);
             }
             else
             {
-                // Entering flight starts at the main camera's position, facing a point 100 units
-                // along its forward direction. Deactivating the parent then disables the main
-                // camera with it.
-                transform.position = fpsCam.transform.position;
-                Ray ray = new Ray(fpsCam.transform.position, fpsCam.transform.rotation * Vector3.forward);
-                transform.LookAt(ray.GetPoint(100));
+                // Entering flight starts at the main camera's position, when there is one, facing a
+                // point 100 units along its forward direction. Deactivating the parent then
+                // disables the main camera with it.
+                if (fpsCam != null)
+                {
+                    transform.position = fpsCam.transform.position;
+                    Ray ray = new Ray(fpsCam.transform.position, fpsCam.transform.rotation * Vector3.forward);
+                    transform.LookAt(ray.GetPoint(100));
+                }
                 GetComponent<Camera>().enabled = true;
                 GetComponent<AudioListener>().enabled = true;
-                AudioListener atmp = fpsCam.GetComponent<AudioListener>();
+                AudioListener atmp = fpsCam != null ? fpsCam.GetComponent<AudioListener>() : null;
                 if (atmp != null)
                     atmp.enabled = false;
-                fpsCam.transform.parent.gameObject.SetActive(false);
+                if (fpsCam != null)
+                    fpsCam.transform.parent.gameObject.SetActive(false);
             }
             isFlying = !isFlying; 
         }

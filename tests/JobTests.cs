@@ -30,12 +30,13 @@ public class JobTests
     public void ParseFollowsTheLineRules()
     {
         string file = Path.GetTempFileName();
-        File.WriteAllLines(file, new[] { "// Skip = 1", "No equals", "Name = \"x\" // note", "A=B=C", "Key = 1", "Key = 2", "Cut = // all" });
+        File.WriteAllLines(file, new[] { "// Skip = 1", "No equals", "Name = \"x\" // note", "A=B=C", "Key = 1", "Key = 2", "Cut = // all", "Url = http://blah.jpg // note" });
         ConfigFileParser.Parse(file);
         File.Delete(file);
         Assert.Equal("x", ConfigFileParser.options["Name"]);
         Assert.Equal("B", ConfigFileParser.options["A"]);
         Assert.Equal("2", ConfigFileParser.options["Key"]);
+        Assert.Equal("http://blah.jpg", ConfigFileParser.options["Url"]);
         Assert.DoesNotContain(ConfigFileParser.options.Keys, k => k.Contains("Skip") || k.Contains("No") || k == "Cut");
     }
 
@@ -190,6 +191,20 @@ public class JobTests
         Input.axes["Mouse Y"] = 10;
         Run(1);
         Assert.Equal(300, flyingCam.transform.localEulerAngles.x, 0.01f);
+        // Without a camera tagged MainCamera the toggle still enters and leaves flight.
+        mainListener.gameObject.tag = "Untagged";
+        FlyingCam alone = Make<FlyingCam>();
+        alone.GetComponent<Camera>().enabled = false;
+        Input.keys.Clear();
+        Host.RunFrame(1f / 60);
+        Input.keys.Add(KeyCode.C);
+        Host.RunFrame(1f / 60);
+        Assert.True(alone.GetComponent<Camera>().enabled);
+        Input.keys.Clear();
+        Host.RunFrame(1f / 60);
+        Input.keys.Add(KeyCode.C);
+        Host.RunFrame(1f / 60);
+        Assert.False(alone.GetComponent<Camera>().enabled);
     }
 
     [Fact]
