@@ -61,7 +61,7 @@ public class TerracottaOffScreen : MonoBehaviour
         }
 
         animations = FindObjectsOfType<Animation>();
-        StartOffSreenRendering();
+        StartOffScreenRendering();
     }
 
     // Update is called once per frame
@@ -72,10 +72,10 @@ public class TerracottaOffScreen : MonoBehaviour
 
     public void StartOffScreenRender()
     {
-        StartOffSreenRendering();
+        StartOffScreenRendering();
     }
 
-    void StartOffSreenRendering()
+    void StartOffScreenRendering()
     {
         offscreenEnabled = true;
         StartCoroutine(DoOffScreenRendering());
