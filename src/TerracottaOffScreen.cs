@@ -130,7 +130,7 @@ public class TerracottaOffScreen : MonoBehaviour
             {
                 GL.Clear(true, true, new Color(0.0f, 0.0f, 0.0f));
             }
-            Graphics.DrawTexture(new Rect(tileWidth * (tileIndex % 5), tileHeight * ((tileIndex / 5) % 5), tileWidth, tileHeight), RenderTex);
+            Graphics.DrawTexture(new Rect(tileWidth * (tileIndex % TILES_PER_ROW), tileHeight * ((tileIndex / TILES_PER_ROW) % TILES_PER_COL), tileWidth, tileHeight), RenderTex);
             // Discarded after copying so its contents need not be preserved.
             RenderTex.DiscardContents();
             Graphics.SetRenderTarget(null);
@@ -140,7 +140,7 @@ public class TerracottaOffScreen : MonoBehaviour
             // passes 18. Until then the loop keeps going without yielding.
             if (timeRenderingTotal > 18.0f)
             {
-                Graphics.DrawTexture(new Rect(0, 0, (float)Screen.currentResolution.width, (float)Screen.currentResolution.height), RenderIntermediateTex);
+                Graphics.DrawTexture(new Rect(0, 0, Screen.currentResolution.width, Screen.currentResolution.height), RenderIntermediateTex);
                 yield return new WaitForEndOfFrame();
                 timeRenderingTotal = 0.0f;
                 needUpdate = true;
