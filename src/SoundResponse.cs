@@ -62,13 +62,13 @@ public class SoundResponse : MonoBehaviour
     IEnumerator FadeInEmissive()
     {
         fromEmissive = toEmissive = 0;
-        timeDur = 4;      // 4.0f
+        timeDur = 4;
         startTime = Time.time;
         yield return new WaitForSeconds(timeDur);
 
         fromEmissive = 0;
         toEmissive = 50;
-        timeDur = 8;        //8.0f
+        timeDur = 8;
         startTime = Time.time;
         yield return new WaitForSeconds(timeDur);
 
