@@ -64,11 +64,13 @@ public class FlyingCam : MonoBehaviour
             {
                 GetComponent<Camera>().enabled = false;
                 GetComponent<AudioListener>().enabled = false;
-                AudioListener atmp = fpsCam != null ? fpsCam.GetComponent<AudioListener>() : null;
-                if (atmp != null)
-                    atmp.enabled = true;
                 if (fpsCam != null)
+                {
+                    AudioListener atmp = fpsCam.GetComponent<AudioListener>();
+                    if (atmp != null)
+                        atmp.enabled = true;
                     fpsCam.transform.parent.gameObject.SetActive(true);
+                }
             }
             else
             {
@@ -83,11 +85,13 @@ public class FlyingCam : MonoBehaviour
                 }
                 GetComponent<Camera>().enabled = true;
                 GetComponent<AudioListener>().enabled = true;
-                AudioListener atmp = fpsCam != null ? fpsCam.GetComponent<AudioListener>() : null;
-                if (atmp != null)
-                    atmp.enabled = false;
                 if (fpsCam != null)
+                {
+                    AudioListener atmp = fpsCam.GetComponent<AudioListener>();
+                    if (atmp != null)
+                        atmp.enabled = false;
                     fpsCam.transform.parent.gameObject.SetActive(false);
+                }
             }
             isFlying = !isFlying; 
         }
